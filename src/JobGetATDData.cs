@@ -6,6 +6,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace JobReqWebData
 {
@@ -19,7 +20,7 @@ namespace JobReqWebData
         {
         }
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             string jsonRequestContext = File.ReadAllText(CfgFilePath);
             if (string.IsNullOrEmpty(jsonRequestContext))

@@ -7,6 +7,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace JobReqWebData
 {
@@ -23,7 +24,7 @@ namespace JobReqWebData
         /// a single insert, is logged and swallowed. The transaction is then disposed without
         /// commit, so the whole batch rolls back and the job reports no failure to the scheduler.
         /// </summary>
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

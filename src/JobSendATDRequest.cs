@@ -7,6 +7,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace JobReqWebData
 {
@@ -23,7 +24,7 @@ namespace JobReqWebData
         /// Runs QuerySql, posts the rows as "bslist" and logs only the returned status. This job
         /// sends the password under "custpsw", whereas JobSendRequest uses "psw".
         /// </summary>
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

@@ -6,6 +6,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace JobReqWebData
 {
@@ -20,7 +21,7 @@ namespace JobReqWebData
         /// Posts the configured account list to the remote service. The password goes in the JSON
         /// body under "psw".
         /// </summary>
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

@@ -5,6 +5,7 @@ using Quartz;
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Threading.Tasks;
 
 namespace JobReqWebData
 {
@@ -19,7 +20,7 @@ namespace JobReqWebData
         /// Runs QuerySql and posts the rows to the service with "custname"/"psw". It skips the
         /// request entirely when the query returns nothing. Errors are only logged.
         /// </summary>
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using System.Data.SqlClient;
+using System.Threading.Tasks;
 
 namespace JobReqWebData
 {
@@ -20,7 +21,7 @@ namespace JobReqWebData
         /// Fetches fee data and runs the SQL statements that XMC_FEE_List builds, all in one
         /// transaction. A failing statement rolls back every earlier one.
         /// </summary>
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

@@ -6,6 +6,7 @@ using System;
 using System.Data;
 using System.Data.OleDb;
 using System.Data.SqlClient;
+using System.Threading.Tasks;
 
 namespace JobReqWebData
 {
@@ -21,7 +22,7 @@ namespace JobReqWebData
         /// "custname"/"custpsw" rather than "Customer"/"Password". Job configuration must use these
         /// exact key names.
         /// </summary>
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             log.Debug($"Execute开始");
             try
