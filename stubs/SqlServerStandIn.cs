@@ -159,7 +159,7 @@ namespace StandIns
             status = 0;
             for (int packet = 0; ; packet++)
             {
-                if (!ReadFully(stream, header, 8))
+                if (stream.ReadAtLeast(header, 8, false) < 8)
                 {
                     return null;
                 }
@@ -169,7 +169,7 @@ namespace StandIns
                     status = header[1];
                 }
                 byte[] data = new byte[(header[2] << 8 | header[3]) - 8];
-                if (!ReadFully(stream, data, data.Length))
+                if (stream.ReadAtLeast(data, data.Length, false) < data.Length)
                 {
                     return null;
                 }
@@ -179,21 +179,6 @@ namespace StandIns
                     return body.ToArray();
                 }
             }
-        }
-
-        private static bool ReadFully(Stream stream, byte[] buffer, int count)
-        {
-            int read = 0;
-            while (read < count)
-            {
-                int n = stream.Read(buffer, read, count - read);
-                if (n == 0)
-                {
-                    return false;
-                }
-                read += n;
-            }
-            return true;
         }
 
         /// <summary>Transaction manager request: BEGIN (5), COMMIT (7), ROLLBACK (8); returns whether a transaction is open afterwards.</summary>
