@@ -24,7 +24,7 @@ namespace StandIns
         private static readonly Regex Token = new Regex(@"'(?:[^']|'')*'|\[[^\]]*\]|""[^""]*""|--[^\n]*|\w+|\s+|.", RegexOptions.Singleline);
         private readonly TcpListener listener;
         private readonly string connectionString;
-        private long transactionId;
+        private long lastTransaction;
 
         public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
 
@@ -89,7 +89,7 @@ namespace StandIns
             using (SqliteConnection db = OpenDatabase())
             {
                 int packetSize = 4096;
-                bool inTransaction = false;
+                long transaction = 0;
                 try
                 {
                     while (true)
@@ -99,10 +99,10 @@ namespace StandIns
                         {
                             break;
                         }
-                        if ((status & 0x08) != 0 && inTransaction)
+                        if ((status & 0x08) != 0 && transaction != 0)
                         {
                             Run(db, "ROLLBACK");
-                            inTransaction = false;
+                            transaction = 0;
                         }
                         Reply reply = new Reply();
                         switch (type)
@@ -128,7 +128,7 @@ namespace StandIns
                                 ExecuteRpc(db, body, reply);
                                 break;
                             case 0x0E:
-                                inTransaction = Transaction(db, body, inTransaction, reply);
+                                transaction = Transaction(db, body, transaction, reply);
                                 break;
                             case 0x06:
                                 reply.Done(0xFD, 0x20, 0, 0);
@@ -144,7 +144,7 @@ namespace StandIns
                 {
                     // the client went away
                 }
-                if (inTransaction)
+                if (transaction != 0)
                 {
                     Run(db, "ROLLBACK");
                 }
@@ -181,8 +181,8 @@ namespace StandIns
             }
         }
 
-        /// <summary>Transaction manager request: BEGIN (5), COMMIT (7), ROLLBACK (8); returns whether a transaction is open afterwards.</summary>
-        private bool Transaction(SqliteConnection db, byte[] body, bool inTransaction, Reply reply)
+        /// <summary>Transaction manager request: BEGIN (5), COMMIT (7), ROLLBACK (8); returns the id of the transaction open afterwards, 0 for none.</summary>
+        private long Transaction(SqliteConnection db, byte[] body, long transaction, Reply reply)
         {
             ushort request = BitConverter.ToUInt16(body, BitConverter.ToInt32(body, 0));
             try
@@ -191,27 +191,28 @@ namespace StandIns
                 {
                     case 5:
                         Run(db, "BEGIN IMMEDIATE");
-                        reply.EnvChange(8, BitConverter.GetBytes(Interlocked.Increment(ref transactionId)), new byte[0]);
+                        long id = Interlocked.Increment(ref lastTransaction);
+                        reply.EnvChange(8, BitConverter.GetBytes(id), new byte[0]);
                         reply.Done(0xFD, 0, 0, 0);
-                        return true;
+                        return id;
                     case 7:
                     case 8:
-                        if (inTransaction)
+                        if (transaction != 0)
                         {
                             Run(db, request == 7 ? "COMMIT" : "ROLLBACK");
                         }
-                        reply.EnvChange((byte)(request == 7 ? 9 : 10), new byte[0], BitConverter.GetBytes(transactionId));
+                        reply.EnvChange((byte)(request == 7 ? 9 : 10), new byte[0], BitConverter.GetBytes(transaction));
                         reply.Done(0xFD, 0, 0, 0);
-                        return false;
+                        return 0;
                     default:
                         reply.Error($"不支持的事务请求 {request}", 0xFD);
-                        return inTransaction;
+                        return transaction;
                 }
             }
             catch (Exception ex)
             {
                 reply.Error(ex.Message, 0xFD);
-                return inTransaction && request != 8;
+                return request == 8 ? 0 : transaction;
             }
         }
 
