@@ -79,7 +79,7 @@ namespace JobReqWebData
                     valuestr += ",";
                 }
                 colstr += prop.Name;
-                valuestr = valuestr + "'" + prop.GetValue(item, null).ToString().Replace("'", "") + "'";
+                valuestr = valuestr + "'" + Convert.ToString(prop.GetValue(item, null)).Replace("'", "") + "'";
             }
             colstr += ",downloadtime";
             valuestr = valuestr + ",'" + DongTaiShiJian + "'";

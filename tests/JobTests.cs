@@ -43,15 +43,16 @@ namespace JobReqWebData.Tests
         }
 
         [Fact]
-        public async Task JobGetCarrierData_WritesTheYZRowsWithTheirDownloadTime()
+        public async Task JobGetCarrierData_WritesTheYZRowsWithTheirDownloadTime_AMissingFieldAsEmpty()
         {
             Answer("getcarrierdata", new
             {
-                YZ = new[] { new { GID = "1", MBLNO = "M1", XiangHao = "TGHU1", YARDNAME = "海天", CUSTNAME = "demo", DongTaiShiJian = "2026-12-01 08:00", DiDian = "厦门", DongTai = "装船", status = "1", ChuanMing = "SHIP A", HangCi = "001E", ishppen = "0", remarks = "", Timezone = "+8", CreateTime = "2026-12-01" } }
+                YZ = new[] { new { GID = "1", MBLNO = "M1", XiangHao = "TGHU1", YARDNAME = "海天", CUSTNAME = "demo", DongTaiShiJian = "2026-12-01 08:00", DiDian = "厦门", DongTai = "装船", status = "1", ChuanMing = "SHIP A", HangCi = "001E", ishppen = "0", Timezone = "+8", CreateTime = "2026-12-01" } }
             });
             await RunJob("JobGetCarrierData");
-            DataTable rows = Query("select DongTai, downloadtime from YZCarrierData where MBLNO='M1' and XiangHao='TGHU1'");
+            DataTable rows = Query("select DongTai, remarks, downloadtime from YZCarrierData where MBLNO='M1' and XiangHao='TGHU1'");
             Assert.Equal("装船", rows.Rows[0]["DongTai"]);
+            Assert.Equal("", rows.Rows[0]["remarks"]);
             Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d$", (string)rows.Rows[0]["downloadtime"]);
         }
 
