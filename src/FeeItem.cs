@@ -32,9 +32,9 @@ namespace JobReqWebData
         public string MONEY { get { return _MONEY; } set { this._MONEY = value; } }
         public string ETD { get; set; }
         /// <summary>
-        /// Empty or whitespace amounts read as 0. Other text goes through Convert.ToDecimal with
-        /// the current culture and throws FormatException when unparsable, so "12,50" and "12.50"
-        /// can parse differently per machine.
+        /// Empty or whitespace amounts read as 0. Other text is read with the invariant culture
+        /// ("12.50"), as the service sends it and getFeeInsert stores it, and throws
+        /// FormatException when unparsable.
         /// </summary>
         public decimal money
         {
@@ -46,7 +46,7 @@ namespace JobReqWebData
                 }
                 else
                 {
-                    return Convert.ToDecimal(_MONEY);
+                    return Convert.ToDecimal(_MONEY, CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -219,8 +219,8 @@ namespace JobReqWebData
             string sqlInsert = " insert into t_ch_fee_edi " +
                 " (reportid,类型,费用状态,编号,费用名称,结算单位,客户名称,标准,单价,数量,金额,币别,汇率,录入日期,提单号,发票号码)";
             // Inserts nothing when no task matches the bill, so it must run after the op_task
-            // insert in the same batch. The rate uses the current culture, unlike the amount.
-            string sql = " select top 1 taskno,'付','录入状态',bsno,'" + EscapeSql(fee.NAME) + "','场站',(select forwarder from op_seae where bsno = op_task.bsno)yard,'单票'," + amount + ",1," + amount + ",'" + EscapeSql(fee.CURRENCY) + "'," + rate.ToString() + ",getdate(),mblno,'" + EscapeSql(fee.SWFPHAO) + "' from op_task where mblno = '" + EscapeSql(fee.MBLNO) + "' and TASKTYPE='外运账单' and TASKSOURCE='NET' and CREATEUSER='SYSTEM' ";
+            // insert in the same batch. The rate is written with the invariant culture too.
+            string sql = " select top 1 taskno,'付','录入状态',bsno,'" + EscapeSql(fee.NAME) + "','场站',(select forwarder from op_seae where bsno = op_task.bsno)yard,'单票'," + amount + ",1," + amount + ",'" + EscapeSql(fee.CURRENCY) + "'," + rate.ToString(CultureInfo.InvariantCulture) + ",getdate(),mblno,'" + EscapeSql(fee.SWFPHAO) + "' from op_task where mblno = '" + EscapeSql(fee.MBLNO) + "' and TASKTYPE='外运账单' and TASKSOURCE='NET' and CREATEUSER='SYSTEM' ";
             sqlInsert = sqlInsert + sql;
             return sqlInsert;
         }
@@ -415,7 +415,7 @@ namespace JobReqWebData
                 {
                     currency_exchangeMC c = new currency_exchangeMC();
                     c.CURRENCY = drr["CURRENCY"].ToString();
-                    c.VALUE = Convert.ToDecimal(drr["VALUE"].ToString());
+                    c.VALUE = Convert.ToDecimal(drr["VALUE"], CultureInfo.InvariantCulture);
                     c.STARTTIME = Convert.ToDateTime(drr["STARTTIME"].ToString());
                     c.ENDTIME = Convert.ToDateTime(drr["ENDTIME"].ToString());
 

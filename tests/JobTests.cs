@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Threading.Tasks;
 using Xunit;
@@ -114,9 +115,12 @@ namespace JobReqWebData.Tests
             Assert.Equal(JArray.Parse("[{\"MBLNO\":\"M1\"}]"), posted["bslist"]);
         }
 
-        [Fact]
-        public async Task JobXmcGet_StoresATaskAndItsFeesForTheBill()
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("de-DE")]
+        public async Task JobXmcGet_StoresATaskAndItsFeesForTheBill_WhateverTheDecimalSeparator(string culture)
         {
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
             Execute("insert into op_seae (BSNO, MBLNO, ETD, FORWARDER, CORPID, OP) values ('B1', 'M1', '2026-12-10', '货代A', 'C1', 'op1');" +
                 "insert into code_currency (GID, CODENAME) values ('1', 'USD');" +
                 "insert into currency_exchange (CURRENCYID, VALUE, STARTTIME, ENDTIME) values ('1', '7.1', '2026-12-01', '2027-01-01')");
