@@ -6,6 +6,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace JobReqWebData
@@ -36,7 +37,8 @@ namespace JobReqWebData
 
                 log.Debug("连接字符串：" + ConnectString);
                 log.Debug("请求URL：" + ReqUrl);
-                log.Debug("请求JSON：" + jsonRequestContext);
+                // 密码不写入日志
+                log.Debug("请求JSON：" + Regex.Replace(jsonRequestContext, @"(""custpsw"":"")(?:[^""\\]|\\.)*", "$1******"));
                 log.Debug(string.Format("请求超时：{0}", RequestTimeout));
 
                 string ret = WebRequestHelper.DoPost(ReqUrl, jsonRequestContext, RequestTimeout * 1000);

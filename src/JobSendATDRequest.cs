@@ -57,9 +57,15 @@ namespace JobReqWebData
                 reqObj.Add("custname", new JValue(custName));
                 reqObj.Add("custpsw", new JValue(password));
                 reqObj.Add("bslist", jsonArr);
-                // The full request, including the password, is written to requestjson.cfg in the
-                // application folder before sending. It overwrites the file each run, so it always
-                // holds the last payload even if the post then fails.
+                // The full request, including the password that JobGetATDData posts again, is written
+                // to requestjson.cfg in the application folder before sending; the file is made
+                // readable by the service's own user only before the password goes in. It overwrites
+                // the file each run, so it always holds the last payload even if the post then fails.
+                if (!OperatingSystem.IsWindows())
+                {
+                    File.Create(CfgFilePath).Dispose();
+                    File.SetUnixFileMode(CfgFilePath, UnixFileMode.UserRead | UnixFileMode.UserWrite);
+                }
                 File.WriteAllText(CfgFilePath, reqObj.ToString(Newtonsoft.Json.Formatting.None));
                 string returnJson = WebRequestHelper.DoPost(reqUrl, reqObj.ToString(Newtonsoft.Json.Formatting.None), timeout * 1000);
                 log.Debug($"数据返回：{returnJson}");

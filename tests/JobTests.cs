@@ -1,3 +1,6 @@
+using log4net;
+using log4net.Appender;
+using log4net.Config;
 using Newtonsoft.Json.Linq;
 using System.Data;
 using System.Globalization;
@@ -58,7 +61,7 @@ namespace JobReqWebData.Tests
         }
 
         [Fact]
-        public async Task JobSendATDRequest_PostsTheQueryRowsAndKeepsTheRequestInRequestJsonCfg()
+        public async Task JobSendATDRequest_PostsTheQueryRowsAndKeepsTheRequestInRequestJsonCfg_ForItsOwnerOnly()
         {
             Execute("insert into op_seae (MBLNO, VESSEL, VOYAGE, ATD) values ('M1', 'SHIP A', '001E', ''); insert into op_seae (MBLNO, VESSEL, VOYAGE, ATD) values ('M2', 'SHIP B', '002W', '2026-12-01')");
             await RunJob("JobSendATDRequest");
@@ -67,15 +70,19 @@ namespace JobReqWebData.Tests
             Assert.Equal("demo123", (string)posted["custpsw"]);
             Assert.Equal(JArray.Parse("[{\"MBLNO\":\"M1\",\"VESSEL\":\"SHIP A\",\"VOYAGE\":\"001E\"}]"), posted["bslist"]);
             Assert.Equal(posted, JObject.Parse(File.ReadAllText(RequestJsonCfg)));
+            Assert.Equal(UnixFileMode.UserRead | UnixFileMode.UserWrite, File.GetUnixFileMode(RequestJsonCfg));
         }
 
         [Fact]
-        public async Task JobGetATDData_RunsUpdateSqlForEachReturnedItem()
+        public async Task JobGetATDData_RunsUpdateSqlForEachReturnedItem_AndLogsNoPassword()
         {
             File.WriteAllText(RequestJsonCfg, "{\"custname\":\"demo\",\"custpsw\":\"demo123\",\"bslist\":[{\"MBLNO\":\"M1\"}]}");
             Execute("insert into op_seae (MBLNO, VESSEL, VOYAGE) values ('M1', 'SHIP A', '001E'); insert into op_seae (MBLNO, VESSEL, VOYAGE) values ('M2', 'SHIP B', '002W')");
             Answer("getatddata", new { status = "1", message = new[] { new { YWCM = "SHIP A", CKHC = "001E", ETA = "2026-12-20", SJLGSJ = "2026-12-10 18:30" } } });
+            MemoryAppender logged = new MemoryAppender();
+            BasicConfigurator.Configure(LogManager.GetRepository(typeof(JobGetATDData).Assembly), logged);
             await RunJob("JobGetATDData");
+            Assert.Contains(logged.GetEvents(), e => e.RenderedMessage == "请求JSON：{\"custname\":\"demo\",\"custpsw\":\"******\",\"bslist\":[{\"MBLNO\":\"M1\"}]}");
             Assert.Equal("M1", (string)Posted("getatddata")["bslist"][0]["MBLNO"]);
             DataTable rows = Query("select MBLNO, ETA, ATD from op_seae order by MBLNO");
             Assert.Equal(new object[] { "M1", "2026-12-20", "2026-12-10 18:30" }, rows.Rows[0].ItemArray);
