@@ -256,9 +256,9 @@ namespace JobReqWebData
                 if (!delflag)
                 {
 
-                    // With equal counts, every incoming fee must find a stored fee with the same
-                    // name and amount. Duplicates are not paired one-to-one, so {A,A} against
-                    // {A,B} counts as unchanged.
+                    // With equal counts, every incoming fee must find its own stored fee with the
+                    // same name and amount; a matched stored fee is used up, so {A,A} against
+                    // {A,B} counts as a change.
                     foreach (FeeItem newfee in newfeelist)
                     {
                         delflag = true;
@@ -267,6 +267,7 @@ namespace JobReqWebData
                             if ((newfee.NAME == localfee.NAME) && (newfee.money == localfee.money))
                             {
                                 delflag = false;
+                                localfeelist.Remove(localfee);
                                 break;
                             }
                         }
