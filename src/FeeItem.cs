@@ -450,7 +450,7 @@ namespace JobReqWebData
             }
             foreach (code_currencyMC currency in currencylist)
             {
-                currency_exchangeMC ce = ratelist.FirstOrDefault(t => t.CURRENCY == currency.CODENAME && t.STARTTIME < _now && t.ENDTIME > _now);
+                currency_exchangeMC ce = ratelist.FirstOrDefault(t => t.CURRENCY == currency.CODENAME && t.STARTTIME <= _now && t.ENDTIME > _now);
                 if (ce == null)
                 {
                     ce = ratelist.FirstOrDefault(t => t.CURRENCY == currency.CODENAME && t.STARTTIME == ratelist.Where(c => c.CURRENCY == t.CURRENCY).Max(c => c.STARTTIME));

@@ -87,9 +87,9 @@ namespace JobReqWebData.Tests
         }
 
         [Fact]
-        public async Task JobXmcGet_TheRateIsTheOneValidAtTheBillsEtd_ElseTheLatest_ElseOne()
+        public async Task JobXmcGet_TheRateIsTheOneValidAtTheBillsEtd_FromItsFirstDay_ElseTheLatest_ElseOne()
         {
-            Bill("M1", "2026-06-15");
+            Bill("M1", "2026-06-01");
             Currency("1", "USD", "7.0", "2026-01-01", "2026-06-01", "7.2", "2026-06-01", "2026-07-01", "7.3", "2026-07-01", "2026-08-01");
             Currency("2", "EUR", "7.9", "2025-01-01", "2025-06-01", "8.1", "2025-06-01", "2025-12-31");
             Currency("3", "JPY");
