@@ -65,9 +65,9 @@ namespace JobReqWebData
             }
         }
 
-        private string ExecuteCommand(Type itemType, object item, string mblno, string Xianghao, string DongTaiShiJian, string mblnoColName = "MBLNO", string XiangHaoColName = "XiangHao", string DongTaiShiJianColName = "DongTaiShiJian")
+        private string ExecuteCommand(Type itemType, object item, string mblno, string Xianghao, string downloadTime, string mblnoColName = "MBLNO", string XiangHaoColName = "XiangHao", string DongTaiShiJianColName = "DongTaiShiJian")
         {
-            string deletestr = "delete " + itemType.Name + " where " + mblnoColName + "='" + (mblno ?? string.Empty).Replace("'", "") + "' and " + XiangHaoColName + "='" + (Xianghao ?? string.Empty).Replace("'", "") + "' and downloadtime='" + DongTaiShiJian + "' ";
+            string deletestr = "delete " + itemType.Name + " where " + mblnoColName + "='" + (mblno ?? string.Empty).Replace("'", "") + "' and " + XiangHaoColName + "='" + (Xianghao ?? string.Empty).Replace("'", "") + "' and downloadtime='" + downloadTime + "' ";
             string colstr = string.Empty;
             string valuestr = string.Empty;
             PropertyInfo[] props = itemType.GetProperties();
@@ -82,7 +82,7 @@ namespace JobReqWebData
                 valuestr = valuestr + "'" + Convert.ToString(prop.GetValue(item, null)).Replace("'", "") + "'";
             }
             colstr += ",downloadtime";
-            valuestr = valuestr + ",'" + DongTaiShiJian + "'";
+            valuestr = valuestr + ",'" + downloadTime + "'";
             string insertstr = "insert into " + item.GetType().Name + "(" + colstr + ") values(" + valuestr + ");";
             return deletestr + insertstr;
         }

@@ -118,13 +118,13 @@ namespace JobReqWebData
         /// match its table exactly. The delete removes every row sharing the key, so duplicate keys
         /// within one batch leave only the last item.
         /// </summary>
-        private SqlCommand ExecuteCommand(SqlConnection conn, SqlTransaction trans, Type itemType, object item, string mblno, string mblnoColName = "MBLNO")
+        private SqlCommand ExecuteCommand(SqlConnection conn, SqlTransaction trans, Type itemType, object item, string keyValue, string keyColName = "MBLNO")
         {
             SqlCommand cmd = new SqlCommand(string.Empty, conn, trans);
-            string delete = $"delete {itemType.Name} where {mblnoColName}=@KeyValue;";
+            string delete = $"delete {itemType.Name} where {keyColName}=@KeyValue;";
             // A null key is sent as an empty string, so the delete targets rows whose key column
             // is empty rather than NULL rows.
-            cmd.Parameters.AddWithValue("@KeyValue", mblno ?? string.Empty);
+            cmd.Parameters.AddWithValue("@KeyValue", keyValue ?? string.Empty);
             string columns = string.Empty;
             string columnsValue = string.Empty;
             int index = 0;
