@@ -204,7 +204,7 @@ namespace JobReqWebData
             List<string> strlist = new List<string>();
             foreach (FeeItem fee in feelist)
             {
-                Rate r = ratelist.Where(t => t.CURRENCY == fee.CURRENCY).First<Rate>();
+                Rate r = ratelist.Where(t => t.CURRENCY == fee.CURRENCY).First();
                 decimal rate = r.RATE;
                 strlist.Add(getFeeInsert(fee, rate));
             }
@@ -438,7 +438,6 @@ namespace JobReqWebData
         private List<Rate> getRate(List<code_currencyMC> currencylist, List<currency_exchangeMC> ratelist, DateTime ETD)
         {
             List<Rate> rateonday = new List<Rate>();
-            DateTime _now = ETD;
             // With no currencies or no rates the list is empty, and any fee lookup will then fail.
             if (currencylist.Count == 0)
             {
@@ -450,7 +449,7 @@ namespace JobReqWebData
             }
             foreach (code_currencyMC currency in currencylist)
             {
-                currency_exchangeMC ce = ratelist.FirstOrDefault(t => t.CURRENCY == currency.CODENAME && t.STARTTIME <= _now && t.ENDTIME > _now);
+                currency_exchangeMC ce = ratelist.FirstOrDefault(t => t.CURRENCY == currency.CODENAME && t.STARTTIME <= ETD && t.ENDTIME > ETD);
                 if (ce == null)
                 {
                     ce = ratelist.FirstOrDefault(t => t.CURRENCY == currency.CODENAME && t.STARTTIME == ratelist.Where(c => c.CURRENCY == t.CURRENCY).Max(c => c.STARTTIME));
